@@ -481,7 +481,7 @@ WriteAttributeValue("", 4474, Url.Content("~/assets/global/plugins/jquery.min.js
                 EndContext();
                 BeginContext(24867, 762, true);
                 WriteLiteral(@"                                            <div class=""col-md-3 col-xs-6"" id=""export"">
-                                                <button type=""submit"" class=""btn btn-sm blue col-md-12  col-xs-12"" id=""btnSubmit"" onclick=""fnExcelReport() "">
+                                                <button type=""submit"" class=""btn btn-sm blue col-md-12  col-xs-12"" id=""btnSubmit"" onclick=""fnExcelReport(); return false;"">
                                                     <span class=""mt-icon"">
                                                         <i class=""glyphicon glyphicon-export""></i>
                                                     </span><span class=""mbhide"">Download xls</span>
