@@ -769,7 +769,7 @@ WriteAttributeValue("", 4474, Url.Content("~/assets/global/plugins/jquery.min.js
         //Insert a 'details' column to the table
         var nCloneTh = document.createElement('th');
         var nCloneTd = document.createElement('td');
-        nCloneTd.innerHTML = '<img src=""../images/SD7Dz.png"">';
+        nCloneTd.innerHTML = '<img src=""../images/details_open.png"">';
         nCloneTd.className = ""center"";
 
         $('#example thead tr').each(function () {
@@ -801,12 +801,12 @@ WriteAttributeValue("", 4474, Url.Content("~/assets/global/plugins/jquery.min.js
             var nTr = $(this).parents('tr')[0];
             if (oTable.fnIsOpen(nTr)) {
                 /* This row is already open - close it */
-                this.src = ""../images/SD7Dz.png"";
+                this.src = ""../images/details_open.png"";
                 oTable.fnClose(nTr);
             }
             else {
                 /* Open this row */
-                this.src = ""../images/d4ICC.png"";
+                this.src = ""../images/details_close.png"";
                 oTable.fnOpen(nTr, fnFormatDetails(iTableCounter, TableHtml), 'details');
                 $(""#example_"" + iTableCounter).css('width', '100%');
                 $(""#example_"" + iTableCounter).parent().css('background', 'rgb(218, 234, 255)');
