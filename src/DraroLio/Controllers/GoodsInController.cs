@@ -15,7 +15,7 @@ namespace DraroLio.Controllers
 
         public IActionResult Index()
         {
-            return View("GoodsIn_");
+            return View("GoodsIn");
         }
 
         // The lines dated from startDate to endDate, both included (dd/MM/yyyy; an empty date leaves that end open),
