@@ -13,7 +13,7 @@ namespace AspNetCore
     using Microsoft.AspNetCore.Mvc.Rendering;
     using Microsoft.AspNetCore.Mvc.ViewFeatures;
     using Microsoft.AspNetCore.Razor.Runtime.TagHelpers;
-    #line 1 "/_ViewImports.cshtml"
+    #line 1 "/Views/_ViewImports.cshtml"
     using DraroLio;
 
     #line default
